@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Timers;
+using KonverterSchILDLogineoLMS.Model.Enums;
+using KonverterSchILDLogineoLMS.Model.Utilities;
+using KonverterSchILDLogineoLMS.ViewModel;
+using PdfSharp.Drawing;
+
+namespace KonverterSchILDLogineoLMS.Model
+{
+    public class LehrerModel : UserModel
+    {
+        public static LehrerModel ErzeugeLehrerModel(List<ImportDatumZuweisungsModel<ImportSpalten>> GefundeneSpalten,
+                                                     string CsvDatensatz, bool GemischteDaten)
+        {
+           
+            var tmp = CsvDatensatz.Split(new string[] {KonfigurationViewModel.KonfigurationModel.TrennzeichenCSV}, StringSplitOptions.None);
+
+            var istLehrer = false;
+            
+            var lehrerModel = new LehrerModel();
+            lehrerModel.LehrerKohorten = new List<string>();
+            
+            foreach (var ImportDatumZuweisungsModel in GefundeneSpalten)
+            {
+                if (ImportDatumZuweisungsModel.Beruecksichtigen && ImportDatumZuweisungsModel.SpaltenNr < tmp.Length)
+                {
+                    switch (ImportDatumZuweisungsModel.Zuweisung)
+                    {
+                        case ImportSpalten.Vorname:
+                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
+                            lehrerModel.VorNameImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            break;
+                        case ImportSpalten.Nachname:
+                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
+                            lehrerModel.NachNameImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            break;
+                        case ImportSpalten.EMail:
+                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
+                            lehrerModel.EMailImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            break;
+                        case ImportSpalten.Klasse:
+                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
+                            istLehrer = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == KonfigurationViewModel.KonfigurationModel.LehrerGruppe.ToLower();
+                            lehrerModel.KlasseImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            break;
+                        case ImportSpalten.LehrerIn:
+                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
+                            istLehrer = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == "1";
+                            break;
+                        case ImportSpalten.ID:
+                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
+                            lehrerModel.IDImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            break;
+                        case ImportSpalten.NutzerName:
+                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
+                            lehrerModel.NutzerNameImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            break;
+                        case ImportSpalten.GruppeKursKlasse:
+                        case ImportSpalten.GruppeKursStufe:
+                        case ImportSpalten.GruppeKursSchule:
+                            if (tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().Length > 0)
+                                lehrerModel.LehrerKohorten.Add(tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim());
+                            break;
+                    }
+                }
+            }
+
+            if (lehrerModel.VorNameImport == "" && lehrerModel.NachNameImport == "")
+            {
+                lehrerModel.Fehler = true;
+                lehrerModel.FehlerUrsache = FehlerArt.DatenLesen;
+            }
+            if (!GemischteDaten) return lehrerModel;
+            else if (GemischteDaten & istLehrer) return lehrerModel;
+            else return null;
+        }
+
+        public override int SortierReihenfolge => 1;
+
+        public List<string> LehrerKohorten { get; private set; }
+
+        public override string AlleBelegtenKurseAlsString
+        {
+            get { return LehrerKohorten.Aggregate("", (s1, s2) => s1 + (s1.Length > 0 ? " " : "") + s2).Trim(); }
+        }
+
+        public override int AnzahlKohorten => (KonfigurationViewModel.KonfigurationModel.CohortLehrerGruppeAnlegen ? 1 : 0) + LehrerKohorten.Count;
+
+        public override List<string> Kohorten
+        {
+            get {
+                var ret = new List<string>();
+
+                if (KonfigurationViewModel.KonfigurationModel.CohortLehrerGruppeAnlegen) ret.Add(KonfigurationViewModel.KonfigurationModel.LehrerGruppe);
+                ret.AddRange(LehrerKohorten);
+
+                return ret;
+            }
+        }
+        
+        public override string ProfileFieldKlasse => Einschulung > 0 ? Klassenbezeichnung : "";
+        public override string ProfileFieldLehrerIn => "1";
+
+        public override void GeneriereAusgabeFelder()
+        {
+            if (Fehler) return;
+            try
+            {
+                var model = KonfigurationViewModel.KonfigurationModel;
+                VorName = VorNameImport;
+                NachName = NachNameImport;
+
+                var vorName = DatenModifizierung.MappeUmlaute(VorNameImport.Trim());
+
+                vorName = DatenModifizierung.WendeNamensKonventionAn(vorName, model.LehrerVornamenKonvention, this);
+
+                var nachName = DatenModifizierung.MappeUmlaute(NachNameImport.Trim());
+
+                nachName = DatenModifizierung.WendeNamensKonventionAn(nachName, model.LehrerNachnamenKonvention, this);
+
+                if (model.ImportiertenNutzernamenVerwenden && NutzerNameImport.Trim().Length > 0)
+                {
+                    UserName = NutzerNameImport;
+                    UserNamenSuffix = 1;
+                }
+                else
+                {
+                    UserName = vorName + model.TrennzeichenLehrerNamen + nachName;
+                }
+                if (model.UserNameKleinbuchstaben) UserName = UserName.ToLower();
+
+                var aktuellesJahr = DateTime.Now.Year;
+                if (DateTime.Now.Month <= 7) aktuellesJahr--;
+
+                ///////
+                // Klasse oder Kurszuweisung??
+                if (KlasseImport != null && 
+                    KlasseImport.Length > 0 && 
+                    KlasseImport != KonfigurationViewModel.KonfigurationModel.LehrerGruppe)
+                {
+                    var stufe = 0;
+                    // ist die Stufe exakt zugewiesen
+                    foreach (var sezu in model.Stufenbezeichnungen)
+                        if (sezu.Kurzbezeichnung.ToUpper() == KlasseImport.ToUpper())
+                        {
+                            stufe = sezu.aktuelleStufe;
+                        }
+                    // ist die Klasse exakt zugewiesen
+                    if (stufe == 0)
+                    {
+                        foreach (var kzz in model.Klassenbezeichnungen)
+                            if (kzz.Kurzbezeichnung.ToUpper() == KlasseImport.ToUpper())
+                            {
+                                stufe = kzz.aktuelleStufe;
+                                this.KlassenSuffix = kzz.Suffix;
+                            }
+                    }
+                    if (stufe == 0)
+                    {
+                        // Klasse besteht aus einer Zahl mit einem optionalen Buchstaben
+                        var nochNichtZahl = KlasseImport.ToCharArray();
+                        var jahr = "";
+                        var zusatz = "";
+                        for (int i = 0; i < nochNichtZahl.Length; i++)
+                        {
+                            if (Char.IsDigit(nochNichtZahl[i]) == false)
+                            {
+                                jahr = KlasseImport.Substring(0, i);
+                                zusatz = KlasseImport.Substring(i);
+                                break;
+                            }
+                            else if (i == nochNichtZahl.Length -1)
+                            {
+                                jahr = KlasseImport;
+                                break;
+                            }
+                        }
+
+                        if (jahr.Length > 0)
+                        {
+                            stufe = int.Parse(jahr);
+                            KlassenSuffix = zusatz.Replace(" ", "");
+                        }
+                    }
+
+                    if (stufe != 0)
+                    {
+                        Einschulung = aktuellesJahr - stufe + model.Einstiegsstufe;
+                        Klassenbezeichnung = "E" + (Einschulung - 2000).ToString("00") + KlassenSuffix;
+                    }
+                }
+
+
+                Passwort = PasswortGenerator.ZufaelligesPasswort(PasswortGenerator.UserTyp.Lehrer);
+
+                if (UserName.Trim().Length == 0)
+                {
+                    this.Fehler = true;
+                    this.FehlerUrsache = FehlerArt.UserNameLeer;
+                }
+            }
+            catch (Exception error)
+            {
+                Fehler = true;
+                FehlerUrsache = FehlerArt.DatenAufbereiten;
+                return;
+            }
+        }
+
+        protected override void BeschreibePDFDokument(XGraphics g, int Offset, XImage Vorlage = null)
+        {
+            int yoffset = 65+ Offset;
+            int yabstand = 6;
+
+            // Bild der Vorlage rein
+            if (Vorlage == null) g.DrawImage(XImage.FromFile(App.AppVerzeichnis + "Bilder\\Logineo_logo_1.png"), new XRect(PtAusMM(3, 3 + Offset), PtAusMM(96, 31 + Offset)));
+            else g.DrawImage(Vorlage, new XRect(PtAusMM(0, 0), PtAusMM(210, 297)));
+
+            XFont font = new XFont("Calibri", 14);
+            XFont fontB = new XFont("Calibri", 14, XFontStyle.Bold);
+            XFont fontI = new XFont("Calibri", 14, XFontStyle.Italic);
+
+            g.DrawString("Zugangsdaten für:", font, XBrushes.Black, PtAusMM(25, yoffset));
+            g.DrawString(VorName + " " + NachName, fontB, XBrushes.Black, PtAusMM(64, yoffset));
+
+            g.DrawString("Internetadresse:", font, XBrushes.Black, PtAusMM(25, yoffset + 5*yabstand));
+            g.DrawString($"https://{KonfigurationViewModel.KonfigurationModel.Schulnummer}.logineonrw-lms.de", fontI, XBrushes.Black, PtAusMM(64, yoffset + 5*yabstand));
+
+            g.DrawString("Nutzername:", font, XBrushes.Black, PtAusMM(25, yoffset + 7*yabstand));
+            g.DrawString(UserNameMitSuffix??"", font, XBrushes.Black, PtAusMM(64, yoffset + 7*yabstand));
+
+            g.DrawString("Passwort:", font, XBrushes.Black, PtAusMM(25, yoffset + 8*yabstand));
+            g.DrawString(Passwort??"", font, XBrushes.Black, PtAusMM(64, yoffset + 8*yabstand));
+
+
+            QRCoder.QRCodeGenerator qrGenerator = new QRCoder.QRCodeGenerator();
+            QRCoder.QRCodeData qrCodeData = qrGenerator.CreateQrCode($"https://{KonfigurationViewModel.KonfigurationModel.Schulnummer}.logineonrw-lms.de", QRCoder.QRCodeGenerator.ECCLevel.H);
+
+
+        QRCoder.QRCode qrCode = new QRCoder.QRCode(qrCodeData);
+            System.Drawing.Bitmap qrCodeImage = qrCode.GetGraphic(5);
+
+            System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
+            var bytes = (byte[])converter.ConvertTo(qrCodeImage, typeof(byte[]));
+            g.DrawImage(XImage.FromStream(new System.IO.MemoryStream(bytes)), new XRect(PtAusMM(135, yoffset), PtAusMM(190, yoffset+55)));
+
+        }
+
+        protected override void BeschreibePDFEtikett(XGraphics g, int EtikettNr)
+        {
+            var hEtikett = (210 - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandRechts - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandLinks) / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal;
+            var vEtikett = (297 - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandOben - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandUnten) / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlVertikal;
+            
+            // Position
+            double y = ((EtikettNr / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal) * vEtikett) + KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandOben;
+            double x = ((EtikettNr % KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal) * hEtikett) + KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandLinks;
+
+            // Bild der Vorlage rein
+            XImage logo = XImage.FromFile(App.AppVerzeichnis + "Bilder\\Logineo_logo_2.png");
+
+            var bh = (1.0 * logo.PixelHeight) / logo.PixelWidth;
+
+            g.DrawImage(logo, new XRect(PtAusMM(x + 3, y + 3), PtAusMM(x + 3 + (vEtikett - 6) / bh, y + vEtikett - 3)));
+
+            // QR-Code ist quadratisch
+            // absatz ist erfahrungsgemäß größ genbug
+            double absatz = hEtikett / 20;
+            double zeileabstand = vEtikett / 7;
+            double fontsize = (zeileabstand / 25.4) * 72 * 0.55;
+
+            XFont font = new XFont("Calibri", fontsize);
+            XFont fontb = new XFont("Calibri", fontsize, XFontStyle.Bold);
+            XFont fonti = new XFont("Calibri", fontsize*0.8, XFontStyle.Italic);
+
+
+            var breitePasswort = System.Windows.Forms.TextRenderer.MeasureText("Passwort:", new System.Drawing.Font("Calibri", Convert.ToSingle(fontsize))).Width;
+
+            // Passwort-etc für die Beschriftung
+            var beitrag = breitePasswort * 0.22 + 1;
+            var BeschriftungsBreite = x + vEtikett / bh + absatz;
+
+            g.DrawString("Name:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + zeileabstand));
+            g.DrawString(VorName + " " + NachName, fontb, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag,
+                                                                                           y + zeileabstand));
+
+            /// QR-Code
+            QRCoder.QRCodeGenerator qrGenerator = new QRCoder.QRCodeGenerator();
+            QRCoder.QRCodeData qrCodeData = qrGenerator.CreateQrCode($"https://{KonfigurationViewModel.KonfigurationModel.Schulnummer}.logineonrw-lms.de", QRCoder.QRCodeGenerator.ECCLevel.H);
+
+            QRCoder.QRCode qrCode = new QRCoder.QRCode(qrCodeData);
+
+            System.Drawing.Bitmap qrCodeImage = qrCode.GetGraphic(5);
+
+            System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
+            var bytes = (byte[])converter.ConvertTo(qrCodeImage, typeof(byte[]));
+            g.DrawImage(XImage.FromStream(new System.IO.MemoryStream(bytes)), new XRect(PtAusMM(x + hEtikett - vEtikett / 2 - 3, y + vEtikett / 2 - 3), PtAusMM(x + hEtikett - 3, y + vEtikett - 3)));
+
+
+            // Alle Infos
+            g.DrawString("URL:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + 2.800 * zeileabstand));
+            g.DrawString($"https://{KonfigurationViewModel.KonfigurationModel.Schulnummer}.logineonrw-lms.de", fonti, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag,
+                                                                                           y + 2.8 * zeileabstand));
+            
+            g.DrawString("Nutzer:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + 4.5 * zeileabstand));
+            g.DrawString(UserNameMitSuffix??"", font, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag,
+                                                                              y + 4.5 * zeileabstand));
+           
+            g.DrawString("Passwort:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + 5.5 * zeileabstand));
+            g.DrawString(Passwort??"", font, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag, y + 5.5 * zeileabstand));
+        }
+
+        protected override void BeschreibePDFListe(XGraphics g, int Zeile)
+        {
+            var yoffset = 40;
+            var ystanddard = 6;
+
+            
+            g.DrawString(NachName + ", " + VorName, new XFont("Calibri", 11), XBrushes.Black, PtAusMM(20, yoffset + Zeile * ystanddard));
+            g.DrawString(UserNameMitSuffix??"", new XFont("Calibri", 11), XBrushes.Black, PtAusMM(100, yoffset + Zeile*ystanddard));
+            g.DrawString(Passwort??"", new XFont("Calibri", 11), XBrushes.Black, PtAusMM(160, yoffset + Zeile * ystanddard));
+
+        }
+
+
+    }
+}

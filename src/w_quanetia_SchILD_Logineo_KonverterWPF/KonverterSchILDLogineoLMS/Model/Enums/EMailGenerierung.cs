@@ -1,0 +1,9 @@
+namespace KonverterSchILDLogineoLMS.Model.Enums {
+  public enum EMailGenerierung
+  {
+    SchulNrLogineo,
+    SchulNrNRW,
+    ManuelleSubdomain,
+    ManuelleDomain
+  } // enum EMailGenerierung
+}

@@ -1,0 +1,9 @@
+namespace KonverterSchILDLogineoLMS.Model.Enums {
+  public enum PasswortRichtlinie
+  {
+    Manuell,
+    ZufallNormal,
+    ZufallKomplex,
+    LexikalischZweiZiffern
+  } // enum PasswortRichtlinie
+}

@@ -1,0 +1,7 @@
+namespace KonverterSchILDLogineoLMS.ViewModel {
+  public enum SchulForm
+  {
+    Grundschule,
+    WeiterführendeSchule
+  } // enum SchulForm
+}
