@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using KonverterSchILDLogineoLMS.Model;
 using KonverterSchILDLogineoLMS.ViewModel;
 using PdfSharp.Drawing;
 using PdfSharp.Drawing.Layout;
 using PdfSharp.Pdf;
 using QRCoder;
 
-namespace KonverterSchILDLogineoLMS.Model
+namespace KonverterSchILDLogineoLMS.Print
 {
     /// <summary>
     /// Erzeugt ein PDF Dokument

@@ -372,8 +372,8 @@ namespace KonverterSchILDLogineoLMS.Model
             //Schriftdefinitionen
             int Zeilenabstand = 6;
             XFont Standard = new XFont("Calibri", 14);
-            XFont Fett = new XFont("Calibri", 14, XFontStyle.Bold);
-            XFont Italic = new XFont("Calibri", 14, XFontStyle.Italic);
+            XFont Fett = new XFont("Calibri", 14, XFontStyleEx.Bold);
+            XFont Italic = new XFont("Calibri", 14, XFontStyleEx.Italic);
 
             //Titelbild
             if (Vorlage == null)
@@ -425,8 +425,8 @@ namespace KonverterSchILDLogineoLMS.Model
             double XrandText = XStart + BlockHoehe / Seitenverhaeltnis + Blockbreite / 20;
             double SchriftGroesse = (YZeilenAbstand / 25.4) * 72 * 0.55; //Pixel 
             XFont Standard = new XFont("Calibri", SchriftGroesse);
-            XFont StandardFett = new XFont("Calibri", SchriftGroesse, XFontStyle.Bold);
-            XFont ItalicKlein = new XFont("Calibri", SchriftGroesse * 0.8, XFontStyle.Italic);
+            XFont StandardFett = new XFont("Calibri", SchriftGroesse, XFontStyleEx.Bold);
+            XFont ItalicKlein = new XFont("Calibri", SchriftGroesse * 0.8, XFontStyleEx.Italic);
 
             double PasswortWortLaenge = System.Windows.Forms.TextRenderer.MeasureText(
                 "Passwort:", new System.Drawing.Font("Calibri", Convert.ToSingle(SchriftGroesse))).Width * 0.22 + 1;

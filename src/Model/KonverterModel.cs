@@ -4,11 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
-using KonverterSchILDLogineoLMS.Converter;
+using KonverterSchILDLogineoLMS.Konverter;
 using KonverterSchILDLogineoLMS.Model.Enums;
 using KonverterSchILDLogineoLMS.Print;
 using KonverterSchILDLogineoLMS.ViewModel;
-using KonverterSchILDLogineoLMS.ViewModel.KonfigurationViewModel;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 
@@ -55,7 +54,7 @@ namespace KonverterSchILDLogineoLMS.Model
         public List<ImportDatumZuweisungsModel<ImportSpalten>> SucheSpaltenMapping(string DateiPfad, string Kopfzeile)
         {
             List<ImportDatumZuweisungsModel<ImportSpalten>> ImportSpalten = new List<ImportDatumZuweisungsModel<ImportSpalten>>();
-            string[] sp = Kopfzeile.Split(new string[] { KonfigurationModel.TrennzeichenCSV }, StringSplitOptions.None);
+            string[] sp = Kopfzeile.Split(new string[] { KonfigurationViewModel.KonfigurationModel.TrennzeichenCSV }, StringSplitOptions.None);
             for (int i = 0; i < sp.Length; i++)
                 ImportSpalten.Add(new ImportDatumZuweisungsModel<ImportSpalten>(sp[i].Replace("\"", ""), i, Model.Enums.ImportSpalten.Unbekannt));
 
@@ -91,10 +90,10 @@ namespace KonverterSchILDLogineoLMS.Model
                 if (ImportSpalten[j].Zuweisung == Model.Enums.ImportSpalten.Unbekannt)
                 {
                     ImportSpalten[j].SpalteAutomatischGemappt = true;
-                    for (int i = 0; i < KonfigurationModel.ImportSpaltenSuchwoerter.Count; i++)
+                    for (int i = 0; i < KonfigurationViewModel.KonfigurationModel.ImportSpaltenSuchwoerter.Count; i++)
                     {
-                        Model.Enums.ImportSpalten suchtyp = KonfigurationModel.ImportSpaltenSuchwoerter[i].Item1;
-                        List<string> suchwoerter = KonfigurationModel.ImportSpaltenSuchwoerter[i].Item2;
+                        Model.Enums.ImportSpalten suchtyp = KonfigurationViewModel.KonfigurationModel.ImportSpaltenSuchwoerter[i].Item1;
+                        List<string> suchwoerter = KonfigurationViewModel.KonfigurationModel.ImportSpaltenSuchwoerter[i].Item2;
 
                         for (int j2 = 0; j2 < suchwoerter.Count; j2++)
                             if (ImportSpalten[j].ImportDatum.Trim().ToLower() == suchwoerter[j2].Trim().ToLower())
@@ -218,7 +217,7 @@ namespace KonverterSchILDLogineoLMS.Model
                 ThenBy(s => s.VorName).
                 ToList();
           
-            XImage HintergrundBild = KonfigurationModel.PDFVorlageVerwenden ?  XImage.FromFile(App.VorlageVerzeichnis + "Vorlage.pdf"): null;
+            XImage HintergrundBild = KonfigurationViewModel.KonfigurationModel.PDFVorlageVerwenden ?  XImage.FromFile(App.VorlageVerzeichnis + "Vorlage.pdf"): null;
 
             if (Schuelerliste.Count > 0)
             {
@@ -226,7 +225,7 @@ namespace KonverterSchILDLogineoLMS.Model
                 {
                     var maxSchuelerKohorten = Schuelerliste.Select(s => s.AnzahlKohorten).Max();
 
-                    var csv = "username;firstname;lastname" + (KonfigurationModel.ProfileFieldKlasseNutzen ? ";profile_field_Klasse" : "") + (KonfigurationModel.ProfileFieldLehrerinNutzen ? ";profile_field_Lehrer_in" : "") + ";password;email";
+                    var csv = "username;firstname;lastname" + (KonfigurationViewModel.KonfigurationModel.ProfileFieldKlasseNutzen ? ";profile_field_Klasse" : "") + (KonfigurationViewModel.KonfigurationModel.ProfileFieldLehrerinNutzen ? ";profile_field_Lehrer_in" : "") + ";password;email";
                     for (int i = 0; i < maxSchuelerKohorten; i++)
                         csv += ";cohort" + (i + 1);
                     csv += Environment.NewLine;
@@ -312,13 +311,13 @@ namespace KonverterSchILDLogineoLMS.Model
                 {
                     var maxLehrerKohorten = Lehrerliste.Select(s => s.AnzahlKohorten).Max();
 
-                    var csv = "username;firstname;lastname" + (KonfigurationModel.ProfileFieldKlasseNutzen ? ";profile_field_Klasse" : "") + (KonfigurationModel.ProfileFieldLehrerinNutzen ? ";profile_field_Lehrer_in" : "") + ";password;email";
+                    var csv = "username;firstname;lastname" + (KonfigurationViewModel.KonfigurationModel.ProfileFieldKlasseNutzen ? ";profile_field_Klasse" : "") + (KonfigurationViewModel.KonfigurationModel.ProfileFieldLehrerinNutzen ? ";profile_field_Lehrer_in" : "") + ";password;email";
                     for (int i = 0; i < maxLehrerKohorten; i++)
                         csv += ";cohort" + (i + 1);
                     csv += Environment.NewLine;
 
                     for (int i = 0; i < Lehrerliste.Count; i++)
-                        csv += Lehrerliste[i].GetCSVDatensatz(0) + Environment.NewLine;
+                        csv += Lehrerliste[i].GetCSVDatensatz(maxLehrerKohorten) + Environment.NewLine;
 
                     File.WriteAllText(Pfad + "Lehrer.csv", csv, Encoding.UTF8);
 

@@ -219,8 +219,8 @@ namespace KonverterSchILDLogineoLMS.Model
             else g.DrawImage(Vorlage, new XRect(PtAusMM(0, 0), PtAusMM(210, 297)));
 
             XFont font = new XFont("Calibri", 14);
-            XFont fontB = new XFont("Calibri", 14, XFontStyle.Bold);
-            XFont fontI = new XFont("Calibri", 14, XFontStyle.Italic);
+            XFont fontB = new XFont("Calibri", 14, XFontStyleEx.Bold);
+            XFont fontI = new XFont("Calibri", 14, XFontStyleEx.Italic);
 
             g.DrawString("Zugangsdaten für:", font, XBrushes.Black, PtAusMM(25, yoffset));
             g.DrawString(VorName + " " + NachName, fontB, XBrushes.Black, PtAusMM(64, yoffset));
@@ -271,8 +271,8 @@ namespace KonverterSchILDLogineoLMS.Model
             double fontsize = (zeileabstand / 25.4) * 72 * 0.55;
 
             XFont font = new XFont("Calibri", fontsize);
-            XFont fontb = new XFont("Calibri", fontsize, XFontStyle.Bold);
-            XFont fonti = new XFont("Calibri", fontsize*0.8, XFontStyle.Italic);
+            XFont fontb = new XFont("Calibri", fontsize, XFontStyleEx.Bold);
+            XFont fonti = new XFont("Calibri", fontsize*0.8, XFontStyleEx.Italic);
 
 
             var breitePasswort = System.Windows.Forms.TextRenderer.MeasureText("Passwort:", new System.Drawing.Font("Calibri", Convert.ToSingle(fontsize))).Width;

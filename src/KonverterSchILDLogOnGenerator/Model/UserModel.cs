@@ -170,8 +170,8 @@ namespace KonverterSchILDLogineoLMS.Model
         public Namenskonventionen LehrerVornamenKonvention { get; set; }
         public Namenskonventionen LehrerNachnamenKonvention { get; set; }
 
-        public List<(string, string, int)> Stufenbezeichnungen { get; set; }
-        public List<(string, string, int)> Klassenbezeichnungen { get; set; }
+        public List<(string Kurzbezeichnung, string Suffix, int aktuelleStufe)> Stufenbezeichnungen { get; set; }
+        public List<(string Kurzbezeichnung, string Suffix, int aktuelleStufe)> Klassenbezeichnungen { get; set; }
 
         public bool StufengruppenAnlegen { get; set; }
         public bool CohortKlassenAnlegen { get; set; }
@@ -421,8 +421,8 @@ namespace KonverterSchILDLogineoLMS.Model
             // Titelzeile anzeigen, falls neue Seite
             if (Marker)
             {
-                XFont UeberschriftFont = new XFont("Calibri", 14, XFontStyle.Bold);
-                XFont KlasseFont = new XFont("Calibri", 8, XFontStyle.Regular);
+                XFont UeberschriftFont = new XFont("Calibri", 14, XFontStyleEx.Bold);
+                XFont KlasseFont = new XFont("Calibri", 8, XFontStyleEx.Regular);
 
                 g.DrawString("Name", UeberschriftFont, XBrushes.Black, PtAusMM(20, 30));
                 // nur wenn Schüler-Datei

@@ -565,6 +565,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             LehrerNachnamensKonvention = KonfigurationModel.LehrerNachnamenKonvention;
             PasswortRichtlinieSchueler = KonfigurationModel.PasswortRichtlinieSchueler;
             PasswortRichtlinieLehrer = KonfigurationModel.PasswortRichtlinieLehrer;
+            EMailGenerierung = KonfigurationModel.EmailGenerierung;
             PasswortEingabeSichtbarSchueler = (KonfigurationModel.PasswortRichtlinieSchueler == PasswortRichtlinie.Manuell);
             PasswortEingabeSichtbarLehrer = (KonfigurationModel.PasswortRichtlinieLehrer == PasswortRichtlinie.Manuell);
             EMailEingabeSichtbar = (KonfigurationModel.EmailGenerierung == EMailGenerierung.ManuelleDomain || KonfigurationModel.EmailGenerierung == EMailGenerierung.ManuelleSubdomain);
@@ -576,6 +577,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             CohortLehrerGruppeAnlegen = KonfigurationModel.CohortLehrerGruppeAnlegen;
             ImportierteIDVerwenden = KonfigurationModel.ImportierteIDVerwenden;
             PDFVorlageVerwenden = KonfigurationModel.PDFVorlageVerwenden;
+            PDFZweiSchuelerProSeite = KonfigurationModel.PDFZweiSchuelerProSeite;
             Einstiegsstufe = KonfigurationModel.Einstiegsstufe;
             UserNameKleinbuchstaben = KonfigurationModel.UserNameKleinbuchstaben;
             ImportiertenNutzernamenVerwenden =  KonfigurationModel.ImportiertenNutzernamenVerwenden;
