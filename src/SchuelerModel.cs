@@ -53,11 +53,11 @@ namespace KonverterSchILDLogineoLMS.Model
                                 break;
                             case ImportSpalten.Klasse:
                                 //Prüfen, ob es sich um einen Datensatz eines Schülers oder eines Lehrers handelt
-                                Fremddatensatz = csvData[imp.SpaltenNr].Trim().ToLower() == KonfigurationViewModel.KonfigurationModel.LehrerGruppe.ToLower();
+                                Fremddatensatz |= csvData[imp.SpaltenNr].Trim().ToLower() == KonfigurationViewModel.KonfigurationModel.LehrerGruppe.ToLower();
                                 so.KlasseImport = csvData[imp.SpaltenNr].Trim();
                                 break;
                             case ImportSpalten.LehrerIn:
-                                Fremddatensatz = csvData[imp.SpaltenNr].Trim().ToLower() == "1";
+                                Fremddatensatz |= csvData[imp.SpaltenNr].Trim().ToLower() == "1";
                                 break;
                             case ImportSpalten.GruppeKursKlasse:
                                 if (csvData[imp.SpaltenNr].Trim().Length > 0)
@@ -399,6 +399,7 @@ namespace KonverterSchILDLogineoLMS.Model
             System.Drawing.Bitmap qrCodeImage = qrCode.GetGraphic(5);
             System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
             byte[] xByte = (byte[])converter.ConvertTo(qrCodeImage, typeof(byte[]));
+            qrCodeImage.Dispose();
 
             g.DrawImage(XImage.FromStream(new MemoryStream(xByte)), new XRect(PtAusMM(135, YStart), PtAusMM(190, YStart + 55)));
         }
@@ -428,8 +429,10 @@ namespace KonverterSchILDLogineoLMS.Model
             XFont StandardFett = new XFont("Calibri", SchriftGroesse, XFontStyleEx.Bold);
             XFont ItalicKlein = new XFont("Calibri", SchriftGroesse * 0.8, XFontStyleEx.Italic);
 
-            double PasswortWortLaenge = System.Windows.Forms.TextRenderer.MeasureText(
-                "Passwort:", new System.Drawing.Font("Calibri", Convert.ToSingle(SchriftGroesse))).Width * 0.22 + 1;
+            double PasswortWortLaenge;
+            using (System.Drawing.Font MessSchrift = new System.Drawing.Font("Calibri", Convert.ToSingle(SchriftGroesse)))
+                PasswortWortLaenge = System.Windows.Forms.TextRenderer.MeasureText(
+                    "Passwort:", MessSchrift).Width * 0.22 + 1;
 
             g.DrawString("Name:", Standard, XBrushes.Black, PtAusMM(XrandText, YStart + YZeilenAbstand));
             g.DrawString(VorName + " " + NachName, StandardFett, XBrushes.Black, PtAusMM(XrandText + PasswortWortLaenge, YStart + YZeilenAbstand));
@@ -442,6 +445,7 @@ namespace KonverterSchILDLogineoLMS.Model
             System.Drawing.Bitmap qrCodeImage = qrCode.GetGraphic(5);
             System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
             byte[] xByte = (byte[])converter.ConvertTo(qrCodeImage, typeof(byte[]));
+            qrCodeImage.Dispose();
 
             g.DrawImage(XImage.FromStream(new MemoryStream(xByte)), new XRect(PtAusMM(XStart + Blockbreite - BlockHoehe / 2 - 3, YStart + BlockHoehe / 2 - 3), PtAusMM(XStart + Blockbreite - 3, YStart + BlockHoehe - 3)));
 

@@ -125,7 +125,7 @@ namespace KonverterSchILDLogineoLMS.Model
             using (FileStream fs = new FileStream(App.LogVerzeichnis + "UserLog.xml", FileMode.OpenOrCreate))
                 xmlSerializer.Serialize(fs, UserLog);
 
-            File.Copy(App.LogVerzeichnis + "UserLog.xml", App.LogVerzeichnis + "UserLog" + DateTime.Now.ToString("yyyyMMddhhmmss") + ".xml");
+            File.Copy(App.LogVerzeichnis + "UserLog.xml", App.LogVerzeichnis + "UserLog" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".xml");
         }
 
         public void NeueDatei(string DateiPfad, List<ImportDatumZuweisungsModel<Model.Enums.ImportSpalten>> GefundeneSpalten)

@@ -42,12 +42,12 @@ namespace KonverterSchILDLogineoLMS.Model
                             break;
                         case ImportSpalten.Klasse:
                             if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            istLehrer = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == KonfigurationViewModel.KonfigurationModel.LehrerGruppe.ToLower();
+                            istLehrer |= tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == KonfigurationViewModel.KonfigurationModel.LehrerGruppe.ToLower();
                             lehrerModel.KlasseImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
                             break;
                         case ImportSpalten.LehrerIn:
                             if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            istLehrer = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == "1";
+                            istLehrer |= tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == "1";
                             break;
                         case ImportSpalten.ID:
                             if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
@@ -244,6 +244,7 @@ namespace KonverterSchILDLogineoLMS.Model
 
             System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
             var bytes = (byte[])converter.ConvertTo(qrCodeImage, typeof(byte[]));
+            qrCodeImage.Dispose();
             g.DrawImage(XImage.FromStream(new System.IO.MemoryStream(bytes)), new XRect(PtAusMM(135, yoffset), PtAusMM(190, yoffset+55)));
 
         }
@@ -275,7 +276,9 @@ namespace KonverterSchILDLogineoLMS.Model
             XFont fonti = new XFont("Calibri", fontsize*0.8, XFontStyleEx.Italic);
 
 
-            var breitePasswort = System.Windows.Forms.TextRenderer.MeasureText("Passwort:", new System.Drawing.Font("Calibri", Convert.ToSingle(fontsize))).Width;
+            int breitePasswort;
+            using (var messFont = new System.Drawing.Font("Calibri", Convert.ToSingle(fontsize)))
+                breitePasswort = System.Windows.Forms.TextRenderer.MeasureText("Passwort:", messFont).Width;
 
             // Passwort-etc für die Beschriftung
             var beitrag = breitePasswort * 0.22 + 1;
@@ -295,6 +298,7 @@ namespace KonverterSchILDLogineoLMS.Model
 
             System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
             var bytes = (byte[])converter.ConvertTo(qrCodeImage, typeof(byte[]));
+            qrCodeImage.Dispose();
             g.DrawImage(XImage.FromStream(new System.IO.MemoryStream(bytes)), new XRect(PtAusMM(x + hEtikett - vEtikett / 2 - 3, y + vEtikett / 2 - 3), PtAusMM(x + hEtikett - 3, y + vEtikett - 3)));
 
 

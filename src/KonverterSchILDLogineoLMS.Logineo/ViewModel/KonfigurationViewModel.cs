@@ -1188,7 +1188,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                 }
                 catch(Exception)
                 {
-                    File.Copy(App.KonfigVerzeichnis + "Konfig.xml", App.KonfigVerzeichnis + "Konfig" + DateTime.Now.ToString("yyyyMMdd_hhmmss") + ".xml");
+                    File.Copy(App.KonfigVerzeichnis + "Konfig.xml", App.KonfigVerzeichnis + "Konfig" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".xml");
                     KonfigurationModel = new KonfigurationModel();
                     KonfigurationModel.InitialisiereLeereFelder();
                 }                

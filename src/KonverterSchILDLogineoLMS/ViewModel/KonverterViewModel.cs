@@ -723,6 +723,8 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                 }
                 catch (UserAbbruchException)
                 {
+                    FortschrittAnzeigen = false;
+                    Mouse.SetCursor(Cursors.Arrow);
                     _Model.LeereDaten();
                     GeleseneDateien = 0;
                     GeleseneDateienErfolg = 0;
@@ -774,6 +776,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                 {
                     MessageBox.Show("Die Datei " + DateiPfad + " wurde bereits eingelesen");
                     GeleseneDateienFehler++;
+                    return false;
                 }
                 else
                 {
@@ -810,6 +813,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                     catch (Exception e)
                     {
                         MessageBox.Show("Datei " + DateiPfad + " konnte nicht gelesen werde: " + e.Message);
+                        FortschrittAnzeigen = false;
                         GeleseneDateienFehler++;
                         return false;
                     }
@@ -854,6 +858,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                     else
                     {
                         MessageBox.Show("Die Datei " + DateiPfad + " ist leer");
+                        FortschrittAnzeigen = false;
                         GeleseneDateienFehler++;
                         return false;
                     }
@@ -875,19 +880,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
 
         void OnExportLogineoLMS()
         {
-           
-            if (VollerImport)
-                _Model.UserLog.UserLog.Clear();
-            else
-                _Model.UserLog.UserLog.Where(u => !u.Obsolete).ToList().ForEach(u => _Model.UserLogNachImport.UserLog.Add(u));
-
-          
                 Mouse.SetCursor(Cursors.Wait);
-                // Erst mal UserLog aktualisieren
-                _Model.UserLog = _Model.UserLogNachImport;
-                _Model.UserLogNachImport = new UserLogModel();
-                _Model.SpeichereUserLog();
-                
 
                 FolderBrowserDialog fob = new FolderBrowserDialog();
                 fob.ShowNewFolderButton = true;
@@ -901,9 +894,24 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                     catch (Exception e)
                     {
                         MessageBox.Show("Export Dateien konnten nicht geschrieben werde: " + e.Message);
+                        Mouse.SetCursor(Cursors.Arrow);
+                        return;
                     }
+
+                    // Nach dem ersten Export des Imports UserLog aktualisieren
+                    if (Status == KonverterStatus.Geprüft)
+                    {
+                        if (VollerImport)
+                            _Model.UserLog.UserLog.Clear();
+                        else
+                            _Model.UserLog.UserLog.Where(u => !u.Obsolete).ToList().ForEach(u => _Model.UserLogNachImport.UserLog.Add(u));
+
+                        _Model.UserLog = _Model.UserLogNachImport;
+                        _Model.UserLogNachImport = new UserLogModel();
+                        _Model.SpeichereUserLog();
+                    }
+                    Status = KonverterStatus.Exportiert;
                 }
-                Status = KonverterStatus.Exportiert;
                 Mouse.SetCursor(Cursors.Arrow);
             
 
