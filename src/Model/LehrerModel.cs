@@ -277,8 +277,8 @@ namespace KonverterSchILDLogineoLMS.Model
 
 
             int breitePasswort;
-            using (var messFont = new System.Drawing.Font("Calibri", Convert.ToSingle(fontsize)))
-                breitePasswort = System.Windows.Forms.TextRenderer.MeasureText("Passwort:", messFont).Width;
+            using (var messSchrift = new System.Drawing.Font("Calibri", Convert.ToSingle(fontsize)))
+                breitePasswort = System.Windows.Forms.TextRenderer.MeasureText("Passwort:", messSchrift).Width;
 
             // Passwort-etc für die Beschriftung
             var beitrag = breitePasswort * 0.22 + 1;
