@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Timers;
 using KonverterSchILDLogineoLMS.Model.Enums;
 using KonverterSchILDLogineoLMS.Model.Utilities;
 using KonverterSchILDLogineoLMS.ViewModel;
@@ -15,53 +14,46 @@ namespace KonverterSchILDLogineoLMS.Model
                                                      string CsvDatensatz, bool GemischteDaten)
         {
            
-            var tmp = CsvDatensatz.Split(new string[] {KonfigurationViewModel.KonfigurationModel.TrennzeichenCSV}, StringSplitOptions.None);
+            var csvData = CsvDatensatz.Split(new string[] {KonfigurationViewModel.KonfigurationModel.TrennzeichenCSV}, StringSplitOptions.None);
 
             var istLehrer = false;
             
             var lehrerModel = new LehrerModel();
             lehrerModel.LehrerKohorten = new List<string>();
             
-            foreach (var ImportDatumZuweisungsModel in GefundeneSpalten)
+            foreach (var imp in GefundeneSpalten)
             {
-                if (ImportDatumZuweisungsModel.Beruecksichtigen && ImportDatumZuweisungsModel.SpaltenNr < tmp.Length)
+                if (imp.Beruecksichtigen && imp.SpaltenNr < csvData.Length)
                 {
-                    switch (ImportDatumZuweisungsModel.Zuweisung)
+                    switch (imp.Zuweisung)
                     {
                         case ImportSpalten.Vorname:
-                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            lehrerModel.VorNameImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            lehrerModel.VorNameImport = csvData[imp.SpaltenNr].Trim();
                             break;
                         case ImportSpalten.Nachname:
-                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            lehrerModel.NachNameImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            lehrerModel.NachNameImport = csvData[imp.SpaltenNr].Trim();
                             break;
                         case ImportSpalten.EMail:
-                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            lehrerModel.EMailImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            lehrerModel.EMailImport = csvData[imp.SpaltenNr].Trim();
                             break;
                         case ImportSpalten.Klasse:
-                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            istLehrer |= tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == KonfigurationViewModel.KonfigurationModel.LehrerGruppe.ToLower();
-                            lehrerModel.KlasseImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            istLehrer |= csvData[imp.SpaltenNr].Trim().ToLower() == KonfigurationViewModel.KonfigurationModel.LehrerGruppe.ToLower();
+                            lehrerModel.KlasseImport = csvData[imp.SpaltenNr].Trim();
                             break;
                         case ImportSpalten.LehrerIn:
-                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            istLehrer |= tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().ToLower() == "1";
+                            istLehrer |= csvData[imp.SpaltenNr].Trim().ToLower() == "1";
                             break;
                         case ImportSpalten.ID:
-                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            lehrerModel.IDImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            lehrerModel.IDImport = csvData[imp.SpaltenNr].Trim();
                             break;
                         case ImportSpalten.NutzerName:
-                            if (tmp.Length <= ImportDatumZuweisungsModel.SpaltenNr) break;
-                            lehrerModel.NutzerNameImport = tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim();
+                            lehrerModel.NutzerNameImport = csvData[imp.SpaltenNr].Trim();
                             break;
                         case ImportSpalten.GruppeKursKlasse:
                         case ImportSpalten.GruppeKursStufe:
                         case ImportSpalten.GruppeKursSchule:
-                            if (tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim().Length > 0)
-                                lehrerModel.LehrerKohorten.Add(tmp[ImportDatumZuweisungsModel.SpaltenNr].Trim());
+                            if (csvData[imp.SpaltenNr].Trim().Length > 0)
+                                lehrerModel.LehrerKohorten.Add(csvData[imp.SpaltenNr].Trim());
                             break;
                     }
                 }
@@ -108,33 +100,32 @@ namespace KonverterSchILDLogineoLMS.Model
             if (Fehler) return;
             try
             {
-                var model = KonfigurationViewModel.KonfigurationModel;
+                var konfig = KonfigurationViewModel.KonfigurationModel;
                 VorName = VorNameImport;
                 NachName = NachNameImport;
 
                 var vorName = DatenModifizierung.MappeUmlaute(VorNameImport.Trim());
 
-                vorName = DatenModifizierung.WendeNamensKonventionAn(vorName, model.LehrerVornamenKonvention, this);
+                vorName = DatenModifizierung.WendeNamensKonventionAn(vorName, konfig.LehrerVornamenKonvention, this);
 
                 var nachName = DatenModifizierung.MappeUmlaute(NachNameImport.Trim());
 
-                nachName = DatenModifizierung.WendeNamensKonventionAn(nachName, model.LehrerNachnamenKonvention, this);
+                nachName = DatenModifizierung.WendeNamensKonventionAn(nachName, konfig.LehrerNachnamenKonvention, this);
 
-                if (model.ImportiertenNutzernamenVerwenden && NutzerNameImport.Trim().Length > 0)
+                if (konfig.ImportiertenNutzernamenVerwenden && NutzerNameImport.Trim().Length > 0)
                 {
                     UserName = NutzerNameImport;
                     UserNamenSuffix = 1;
                 }
                 else
                 {
-                    UserName = vorName + model.TrennzeichenLehrerNamen + nachName;
+                    UserName = vorName + konfig.TrennzeichenLehrerNamen + nachName;
                 }
-                if (model.UserNameKleinbuchstaben) UserName = UserName.ToLower();
+                if (konfig.UserNameKleinbuchstaben) UserName = UserName.ToLower();
 
                 var aktuellesJahr = DateTime.Now.Year;
                 if (DateTime.Now.Month <= 7) aktuellesJahr--;
 
-                ///////
                 // Klasse oder Kurszuweisung??
                 if (KlasseImport != null && 
                     KlasseImport.Length > 0 && 
@@ -142,7 +133,7 @@ namespace KonverterSchILDLogineoLMS.Model
                 {
                     var stufe = 0;
                     // ist die Stufe exakt zugewiesen
-                    foreach (var sezu in model.Stufenbezeichnungen)
+                    foreach (var sezu in konfig.Stufenbezeichnungen)
                         if (sezu.Kurzbezeichnung.ToUpper() == KlasseImport.ToUpper())
                         {
                             stufe = sezu.aktuelleStufe;
@@ -150,7 +141,7 @@ namespace KonverterSchILDLogineoLMS.Model
                     // ist die Klasse exakt zugewiesen
                     if (stufe == 0)
                     {
-                        foreach (var kzz in model.Klassenbezeichnungen)
+                        foreach (var kzz in konfig.Klassenbezeichnungen)
                             if (kzz.Kurzbezeichnung.ToUpper() == KlasseImport.ToUpper())
                             {
                                 stufe = kzz.aktuelleStufe;
@@ -160,34 +151,34 @@ namespace KonverterSchILDLogineoLMS.Model
                     if (stufe == 0)
                     {
                         // Klasse besteht aus einer Zahl mit einem optionalen Buchstaben
-                        var nochNichtZahl = KlasseImport.ToCharArray();
-                        var jahr = "";
+                        var klasseZeichen = KlasseImport.ToCharArray();
+                        var stufeText = "";
                         var zusatz = "";
-                        for (int i = 0; i < nochNichtZahl.Length; i++)
+                        for (int i = 0; i < klasseZeichen.Length; i++)
                         {
-                            if (Char.IsDigit(nochNichtZahl[i]) == false)
+                            if (Char.IsDigit(klasseZeichen[i]) == false)
                             {
-                                jahr = KlasseImport.Substring(0, i);
+                                stufeText = KlasseImport.Substring(0, i);
                                 zusatz = KlasseImport.Substring(i);
                                 break;
                             }
-                            else if (i == nochNichtZahl.Length -1)
+                            else if (i == klasseZeichen.Length -1)
                             {
-                                jahr = KlasseImport;
+                                stufeText = KlasseImport;
                                 break;
                             }
                         }
 
-                        if (jahr.Length > 0)
+                        if (stufeText.Length > 0)
                         {
-                            stufe = int.Parse(jahr);
+                            stufe = int.Parse(stufeText);
                             KlassenSuffix = zusatz.Replace(" ", "");
                         }
                     }
 
                     if (stufe != 0)
                     {
-                        Einschulung = aktuellesJahr - stufe + model.Einstiegsstufe;
+                        Einschulung = aktuellesJahr - stufe + konfig.Einstiegsstufe;
                         Klassenbezeichnung = "E" + (Einschulung - 2000).ToString("00") + KlassenSuffix;
                     }
                 }
@@ -201,7 +192,7 @@ namespace KonverterSchILDLogineoLMS.Model
                     this.FehlerUrsache = FehlerArt.UserNameLeer;
                 }
             }
-            catch (Exception error)
+            catch (Exception)
             {
                 Fehler = true;
                 FehlerUrsache = FehlerArt.DatenAufbereiten;
@@ -251,25 +242,25 @@ namespace KonverterSchILDLogineoLMS.Model
 
         protected override void BeschreibePDFEtikett(XGraphics g, int EtikettNr)
         {
-            var hEtikett = (210 - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandRechts - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandLinks) / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal;
-            var vEtikett = (297 - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandOben - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandUnten) / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlVertikal;
+            var etikettBreite = (210 - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandRechts - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandLinks) / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal;
+            var etikettHoehe = (297 - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandOben - KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandUnten) / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlVertikal;
             
             // Position
-            double y = ((EtikettNr / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal) * vEtikett) + KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandOben;
-            double x = ((EtikettNr % KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal) * hEtikett) + KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandLinks;
+            double y = ((EtikettNr / KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal) * etikettHoehe) + KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandOben;
+            double x = ((EtikettNr % KonfigurationViewModel.KonfigurationModel.PDFEtikettenAnzahlHorizontal) * etikettBreite) + KonfigurationViewModel.KonfigurationModel.PDFEtikettenRandLinks;
 
             // Bild der Vorlage rein
             XImage logo = XImage.FromFile(App.AppVerzeichnis + "Bilder\\Logineo_logo_2.png");
 
-            var bh = (1.0 * logo.PixelHeight) / logo.PixelWidth;
+            var seitenverhaeltnis = (1.0 * logo.PixelHeight) / logo.PixelWidth;
 
-            g.DrawImage(logo, new XRect(PtAusMM(x + 3, y + 3), PtAusMM(x + 3 + (vEtikett - 6) / bh, y + vEtikett - 3)));
+            g.DrawImage(logo, new XRect(PtAusMM(x + 3, y + 3), PtAusMM(x + 3 + (etikettHoehe - 6) / seitenverhaeltnis, y + etikettHoehe - 3)));
 
             // QR-Code ist quadratisch
-            // absatz ist erfahrungsgemäß größ genbug
-            double absatz = hEtikett / 20;
-            double zeileabstand = vEtikett / 7;
-            double fontsize = (zeileabstand / 25.4) * 72 * 0.55;
+            // absatz ist erfahrungsgemäß groß genug
+            double absatz = etikettBreite / 20;
+            double zeilenabstand = etikettHoehe / 7;
+            double fontsize = (zeilenabstand / 25.4) * 72 * 0.55;
 
             XFont font = new XFont("Calibri", fontsize);
             XFont fontb = new XFont("Calibri", fontsize, XFontStyleEx.Bold);
@@ -281,14 +272,14 @@ namespace KonverterSchILDLogineoLMS.Model
                 breitePasswort = System.Windows.Forms.TextRenderer.MeasureText("Passwort:", messSchrift).Width;
 
             // Passwort-etc für die Beschriftung
-            var beitrag = breitePasswort * 0.22 + 1;
-            var BeschriftungsBreite = x + vEtikett / bh + absatz;
+            var passwortWortLaenge = breitePasswort * 0.22 + 1;
+            var xRandText = x + etikettHoehe / seitenverhaeltnis + absatz;
 
-            g.DrawString("Name:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + zeileabstand));
-            g.DrawString(VorName + " " + NachName, fontb, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag,
-                                                                                           y + zeileabstand));
+            g.DrawString("Name:", font, XBrushes.Black, PtAusMM(xRandText, y + zeilenabstand));
+            g.DrawString(VorName + " " + NachName, fontb, XBrushes.Black, PtAusMM(xRandText + passwortWortLaenge,
+                                                                                           y + zeilenabstand));
 
-            /// QR-Code
+            // QR-Code
             QRCoder.QRCodeGenerator qrGenerator = new QRCoder.QRCodeGenerator();
             QRCoder.QRCodeData qrCodeData = qrGenerator.CreateQrCode($"https://{KonfigurationViewModel.KonfigurationModel.Schulnummer}.logineonrw-lms.de", QRCoder.QRCodeGenerator.ECCLevel.H);
 
@@ -299,31 +290,31 @@ namespace KonverterSchILDLogineoLMS.Model
             System.Drawing.ImageConverter converter = new System.Drawing.ImageConverter();
             var bytes = (byte[])converter.ConvertTo(qrCodeImage, typeof(byte[]));
             qrCodeImage.Dispose();
-            g.DrawImage(XImage.FromStream(new System.IO.MemoryStream(bytes)), new XRect(PtAusMM(x + hEtikett - vEtikett / 2 - 3, y + vEtikett / 2 - 3), PtAusMM(x + hEtikett - 3, y + vEtikett - 3)));
+            g.DrawImage(XImage.FromStream(new System.IO.MemoryStream(bytes)), new XRect(PtAusMM(x + etikettBreite - etikettHoehe / 2 - 3, y + etikettHoehe / 2 - 3), PtAusMM(x + etikettBreite - 3, y + etikettHoehe - 3)));
 
 
             // Alle Infos
-            g.DrawString("URL:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + 2.800 * zeileabstand));
-            g.DrawString($"https://{KonfigurationViewModel.KonfigurationModel.Schulnummer}.logineonrw-lms.de", fonti, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag,
-                                                                                           y + 2.8 * zeileabstand));
+            g.DrawString("URL:", font, XBrushes.Black, PtAusMM(xRandText, y + 2.8 * zeilenabstand));
+            g.DrawString($"https://{KonfigurationViewModel.KonfigurationModel.Schulnummer}.logineonrw-lms.de", fonti, XBrushes.Black, PtAusMM(xRandText + passwortWortLaenge,
+                                                                                           y + 2.8 * zeilenabstand));
             
-            g.DrawString("Nutzer:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + 4.5 * zeileabstand));
-            g.DrawString(UserNameMitSuffix??"", font, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag,
-                                                                              y + 4.5 * zeileabstand));
+            g.DrawString("Nutzer:", font, XBrushes.Black, PtAusMM(xRandText, y + 4.5 * zeilenabstand));
+            g.DrawString(UserNameMitSuffix??"", font, XBrushes.Black, PtAusMM(xRandText + passwortWortLaenge,
+                                                                              y + 4.5 * zeilenabstand));
            
-            g.DrawString("Passwort:", font, XBrushes.Black, PtAusMM(BeschriftungsBreite, y + 5.5 * zeileabstand));
-            g.DrawString(Passwort??"", font, XBrushes.Black, PtAusMM(BeschriftungsBreite + beitrag, y + 5.5 * zeileabstand));
+            g.DrawString("Passwort:", font, XBrushes.Black, PtAusMM(xRandText, y + 5.5 * zeilenabstand));
+            g.DrawString(Passwort??"", font, XBrushes.Black, PtAusMM(xRandText + passwortWortLaenge, y + 5.5 * zeilenabstand));
         }
 
         protected override void BeschreibePDFListe(XGraphics g, int Zeile)
         {
             var yoffset = 40;
-            var ystanddard = 6;
+            var zeilenabstand = 6;
 
             
-            g.DrawString(NachName + ", " + VorName, new XFont("Calibri", 11), XBrushes.Black, PtAusMM(20, yoffset + Zeile * ystanddard));
-            g.DrawString(UserNameMitSuffix??"", new XFont("Calibri", 11), XBrushes.Black, PtAusMM(100, yoffset + Zeile*ystanddard));
-            g.DrawString(Passwort??"", new XFont("Calibri", 11), XBrushes.Black, PtAusMM(160, yoffset + Zeile * ystanddard));
+            g.DrawString(NachName + ", " + VorName, new XFont("Calibri", 11), XBrushes.Black, PtAusMM(20, yoffset + Zeile * zeilenabstand));
+            g.DrawString(UserNameMitSuffix??"", new XFont("Calibri", 11), XBrushes.Black, PtAusMM(100, yoffset + Zeile*zeilenabstand));
+            g.DrawString(Passwort??"", new XFont("Calibri", 11), XBrushes.Black, PtAusMM(160, yoffset + Zeile * zeilenabstand));
 
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Security.Cryptography.X509Certificates;
 using System.IO;
 using KonverterSchILDLogineoLMS.Model.Enums;
 using QRCoder;
@@ -260,32 +259,32 @@ namespace KonverterSchILDLogineoLMS.Model
 
                 if (KlasseImport != null && KlasseImport.Length > 0)
                 {
-                    int Jahrgangsbreite = 0;
+                    int Jahrgangsstufe = 0;
 
                     //Nach Bezeichnungen suchen
                     foreach(var s in konfig.Stufenbezeichnungen)
                     {
-                        if (s.Item1.ToUpper() == KlasseImport.ToUpper())
+                        if (s.Kurzbezeichnung.ToUpper() == KlasseImport.ToUpper())
                         {
-                            Jahrgangsbreite = s.Item3;
-                            StufenName = s.Item2;
+                            Jahrgangsstufe = s.aktuelleStufe;
+                            StufenName = s.Suffix;
                         }
                     }
 
-                    if(Jahrgangsbreite == 0)
+                    if(Jahrgangsstufe == 0)
                     {
                         foreach (var k in konfig.Klassenbezeichnungen)
                         {
-                            if (k.Item1.ToUpper() == KlasseImport.ToUpper())
+                            if (k.Kurzbezeichnung.ToUpper() == KlasseImport.ToUpper())
                             {
-                                Jahrgangsbreite = k.Item3;
-                                KlassenSuffix = k.Item2;
-                                StufenName = k.Item2;
+                                Jahrgangsstufe = k.aktuelleStufe;
+                                KlassenSuffix = k.Suffix;
+                                StufenName = k.Suffix;
                             }
                         }
                     }
 
-                    if(Jahrgangsbreite == 0)
+                    if(Jahrgangsstufe == 0)
                     {
                         char[] KlasseCharArray = KlasseImport.ToCharArray();
                         string stufe = "";
@@ -306,15 +305,15 @@ namespace KonverterSchILDLogineoLMS.Model
 
                         if(stufe.Length > 0)
                         {
-                            Jahrgangsbreite = int.Parse(stufe);
+                            Jahrgangsstufe = int.Parse(stufe);
                             KlassenSuffix = suffix.Replace(" ", "");
                             StufenName = stufe;
                         }
                     }
                     
 
-                    if(Jahrgangsbreite != 0)
-                        Einschulung = AktJahr - Jahrgangsbreite + konfig.Einstiegsstufe;
+                    if(Jahrgangsstufe != 0)
+                        Einschulung = AktJahr - Jahrgangsstufe + konfig.Einstiegsstufe;
                 }
 
                 //Klassenbezeichnung erstellen
@@ -469,13 +468,13 @@ namespace KonverterSchILDLogineoLMS.Model
             int deltaY = 6;
 
             //Definitionen für die Schriften
-            XFont fontQuestion = new XFont("Calibri", 11);
+            XFont Schrift = new XFont("Calibri", 11);
 
             //Zeile
-            g.DrawString(NachName + ", " + VorName, fontQuestion, XBrushes.Black, PtAusMM(20, YStart + Zeile * deltaY));
-            g.DrawString(KlasseImport ?? "", fontQuestion, XBrushes.Black, PtAusMM(80, YStart + Zeile * deltaY));
-            g.DrawString(UserNameMitSuffix ?? "", fontQuestion, XBrushes.Black, PtAusMM(100, YStart + Zeile * deltaY));
-            g.DrawString(Passwort ?? "", fontQuestion, XBrushes.Black, PtAusMM(160, YStart + Zeile * deltaY));
+            g.DrawString(NachName + ", " + VorName, Schrift, XBrushes.Black, PtAusMM(20, YStart + Zeile * deltaY));
+            g.DrawString(KlasseImport ?? "", Schrift, XBrushes.Black, PtAusMM(80, YStart + Zeile * deltaY));
+            g.DrawString(UserNameMitSuffix ?? "", Schrift, XBrushes.Black, PtAusMM(100, YStart + Zeile * deltaY));
+            g.DrawString(Passwort ?? "", Schrift, XBrushes.Black, PtAusMM(160, YStart + Zeile * deltaY));
         }
 
         #endregion

@@ -48,7 +48,7 @@ namespace KonverterSchILDLogineoLMS.Model
             var HashID = "";
             if (User.IDImport.Trim().Length > 0)  HashID = Hashing.Hashwert(User.IDImport);
             
-            var utmp = UserLog
+            var treffer = UserLog
                 .Where(u => u.Obsolete == false)
                 .Where(u => u.Type == User.GetType().ToString())
                 .Where(u => 
@@ -58,21 +58,19 @@ namespace KonverterSchILDLogineoLMS.Model
             if (User is LehrerModel)
             {
                 UserLogEintrag = null;
-                if (utmp.Count == 1)
+                if (treffer.Count == 1)
                 {
-                    UserLogEintrag = utmp[0];
+                    UserLogEintrag = treffer[0];
                     return UserLogAntwort.Eindeutig;
                 }
-                else if (utmp.Count == 0) return UserLogAntwort.NichtEnthalten;
+                else if (treffer.Count == 0) return UserLogAntwort.NichtEnthalten;
                 else return UserLogAntwort.NichtEindeutig;
                 
             }
-            else if (User is SchuelerModel)
+            else if (User is SchuelerModel schueler)
             {
-                var user = (SchuelerModel)User;
-
                 // Normalfall: Hashwert ist eindeutig, Klasse ist vorhanden oder leer, aber korrekt
-                var eintraege = utmp.Where(s => s.Klassenbezeichnung == user.Klassenbezeichnung).ToList();
+                var eintraege = treffer.Where(s => s.Klassenbezeichnung == schueler.Klassenbezeichnung).ToList();
                 UserLogEintrag = null;
                 if (eintraege.Count == 1)
                 {
@@ -82,7 +80,7 @@ namespace KonverterSchILDLogineoLMS.Model
                 else if (eintraege.Count > 1) return UserLogAntwort.NichtEindeutig;
 
                 // Kurztest! Schüler steigt im Stufensystem auf -> Kohorte gleiches Einschulungsjahr
-                eintraege = utmp.Where(s => user.Klassenbezeichnung == user.Stufenbezeichnung && s.Einschulungsjahr == user.Einschulung).ToList();
+                eintraege = treffer.Where(s => schueler.Klassenbezeichnung == schueler.Stufenbezeichnung && s.Einschulungsjahr == schueler.Einschulung).ToList();
                 if (eintraege.Count == 1)
                 {
                     UserLogEintrag = eintraege[0];

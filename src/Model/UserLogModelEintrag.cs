@@ -24,12 +24,11 @@ namespace KonverterSchILDLogineoLMS.Model
             HashName = user.AnzeigeName.Trim().Length > 0 ? Hashing.Hashwert(user.AnzeigeName) : "";
             HashID = user.IDImport.Trim().Length > 0 ? Hashing.Hashwert(user.IDImport) : "";
             HashUserName = user.UserName.Trim().Length > 0 ? Hashing.Hashwert(user.UserName) : "";
-            if (user is SchuelerModel)
+            if (user is SchuelerModel schueler)
             {
-                SchuelerModel scod = (SchuelerModel) user;
-                Klassenbezeichnung = scod.Klassenbezeichnung;
-                Stufenbezeichnung = scod.Stufenbezeichnung;
-                Einschulungsjahr = scod.Einschulung;
+                Klassenbezeichnung = schueler.Klassenbezeichnung;
+                Stufenbezeichnung = schueler.Stufenbezeichnung;
+                Einschulungsjahr = schueler.Einschulung;
             }
             Suffix = user.UserNamenSuffix;
             Type = user.GetType().ToString();

@@ -34,14 +34,12 @@ namespace KonverterSchILDLogineoLMS.Model.Utilities {
       // Sicherstellen, dass die Länge ein Doppelwort ergibt
       for(int i = 0; i < encoded.Length; i += 4)
       {
-        UInt32 szCurr;
         Byte[] bytes = new byte [4];
         for(int i1 = 0; i1 < 4; i1++)
           if(i + i1 < encoded.Length)
             bytes[i1] = encoded[i1 + i];
 
-        szCurr = BitConverter.ToUInt32(bytes, 0);
-        Ret += szCurr;
+        Ret += BitConverter.ToUInt32(bytes, 0);
       }
 
       return Ret;
