@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
-using KonverterSchILDLogineoLMS.Konverter;
 using KonverterSchILDLogineoLMS.Model.Enums;
 using KonverterSchILDLogineoLMS.Print;
 using KonverterSchILDLogineoLMS.ViewModel;
@@ -246,8 +245,7 @@ namespace KonverterSchILDLogineoLMS.Model
 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf = Print.PDFGenerator.GenerierePDFEinUserProSeite(Schuelerliste.ToList<UserModel>(), HintergrundBild);
+                    PdfDocument pdf = PDFGenerator.GenerierePDFEinUserProSeite(Schuelerliste.ToList<UserModel>(), HintergrundBild);
                     if (pdf != null) pdf.Save(Pfad + "Schueler.pdf");
 
                     SchuelerPDFEinzelnFertig = true;
@@ -261,8 +259,7 @@ namespace KonverterSchILDLogineoLMS.Model
 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf = Print.PDFGenerator.GenerierePDFZweiUserProSeite(pdf, Schuelerliste.ToList<UserModel>());
+                    PdfDocument pdf = PDFGenerator.GenerierePDFZweiUserProSeite(null, Schuelerliste.ToList<UserModel>());
                     if (pdf != null) pdf.Save(Pfad + "Schueler2ProSeite.pdf");
 
                     SchuelerPDFDoppeltFertig = true;
@@ -276,8 +273,7 @@ namespace KonverterSchILDLogineoLMS.Model
                 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf = Print.PDFGenerator.GenerierePDFEtiketten(pdf, Schuelerliste.ToList<UserModel>());
+                    PdfDocument pdf = PDFGenerator.GenerierePDFEtiketten(null, Schuelerliste.ToList<UserModel>());
                     if (pdf != null) pdf.Save(Pfad + "SchuelerEtiketten.pdf");
 
                     SchuelerPDFEtikettenFertig = true;
@@ -291,8 +287,7 @@ namespace KonverterSchILDLogineoLMS.Model
 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf = Print.PDFGenerator.GenerierePDFListe(pdf, Schuelerliste.ToList<UserModel>());
+                    PdfDocument pdf = PDFGenerator.GenerierePDFListe(null, Schuelerliste.ToList<UserModel>());
                     if (pdf != null) pdf.Save(Pfad + "SchuelerListe.pdf");
 
                     SchuelerPDFListeFertig = true;
@@ -327,14 +322,12 @@ namespace KonverterSchILDLogineoLMS.Model
                 catch (Exception)
                 {
                     LehrerCSVFertig = false;
-                    PropertyHasChanged("SchuelerCSVFertig");
                     PropertyHasChanged("LehrerCSVFertig");
                 }
 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf =PDFGenerator.GenerierePDFEinUserProSeite(Lehrerliste.ToList<UserModel>(), HintergrundBild);
+                    PdfDocument pdf = PDFGenerator.GenerierePDFEinUserProSeite(Lehrerliste.ToList<UserModel>(), HintergrundBild);
                     if (pdf != null) pdf.Save(Pfad + "Lehrer.pdf");
 
                     LehrerPDFEinzelnFertig = true;
@@ -348,8 +341,7 @@ namespace KonverterSchILDLogineoLMS.Model
 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf = Print.PDFGenerator.GenerierePDFZweiUserProSeite(pdf, Lehrerliste.ToList<UserModel>());
+                    PdfDocument pdf = PDFGenerator.GenerierePDFZweiUserProSeite(null, Lehrerliste.ToList<UserModel>());
                     if (pdf != null) pdf.Save(Pfad + "Lehrer2ProSeite.pdf");
 
                     LehrerPDFDoppeltFertig = true;
@@ -363,8 +355,7 @@ namespace KonverterSchILDLogineoLMS.Model
                 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf = Print.PDFGenerator.GenerierePDFEtiketten(pdf, Lehrerliste.ToList<UserModel>());
+                    PdfDocument pdf = PDFGenerator.GenerierePDFEtiketten(null, Lehrerliste.ToList<UserModel>());
                     if (pdf != null) pdf.Save(Pfad + "LehrerEtiketten.pdf");
 
                     LehrerPDFEtikettenFertig = true;
@@ -378,8 +369,7 @@ namespace KonverterSchILDLogineoLMS.Model
 
                 try
                 {
-                    PdfDocument pdf = null;
-                    pdf = Print.PDFGenerator.GenerierePDFListe(pdf, Lehrerliste.ToList<UserModel>());
+                    PdfDocument pdf = PDFGenerator.GenerierePDFListe(null, Lehrerliste.ToList<UserModel>());
                     if (pdf != null) pdf.Save(Pfad + "LehrerListe.pdf");
 
                     LehrerPDFListeFertig = true;
