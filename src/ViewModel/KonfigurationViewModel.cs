@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Windows.Input;
 using KonverterSchILDLogineoLMS.Model;
-using System.Windows.Threading;
 using KonverterSchILDLogineoLMS.View;
 using KonverterSchILDLogineoLMS.Model.Enums;
 
@@ -108,8 +107,8 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         /// </summary>
         public string TrennzeichenImportCSV
         {
-            get { return (string)GetDispatcherSafe(TrennzeichenProperty); }
-            set { SetDispatcherSafe(TrennzeichenProperty, value); }
+            get { return (string)GetDispatcherSafe(TrennzeichenImportCSVProperty); }
+            set { SetDispatcherSafe(TrennzeichenImportCSVProperty, value); }
         }
 
         /// <summary>
@@ -412,14 +411,13 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         {
             get
             {
-                List<SelectionViewModel<PasswortRichtlinie>> ret = new List<SelectionViewModel<PasswortRichtlinie>>()
+                return new List<SelectionViewModel<PasswortRichtlinie>>()
                 {
                     new SelectionViewModel<PasswortRichtlinie>("Manuell", PasswortRichtlinie.Manuell),
                     new SelectionViewModel<PasswortRichtlinie>("Zufällig normal", PasswortRichtlinie.ZufallNormal),
                     new SelectionViewModel<PasswortRichtlinie>("Zufällig komplex", PasswortRichtlinie.ZufallKomplex),
                     new SelectionViewModel<PasswortRichtlinie>("Lexikalisch mit zwei Zufallsziffern", PasswortRichtlinie.LexikalischZweiZiffern),
                 };
-                return ret;
             }
         }
 
@@ -430,14 +428,13 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         {
             get
             {
-                List<SelectionViewModel<EMailGenerierung>> ret = new List<SelectionViewModel<EMailGenerierung>>()
+                return new List<SelectionViewModel<EMailGenerierung>>()
                 {
                     new SelectionViewModel<EMailGenerierung>("Manuell: @<IhreDomain.de>", EMailGenerierung.ManuelleDomain),
                     new SelectionViewModel<EMailGenerierung>("@schulnummer.logineonrw-lms.de", EMailGenerierung.SchulNrLogineo),
                     new SelectionViewModel<EMailGenerierung>("@schulnummer.nrw.schule", EMailGenerierung.SchulNrNRW),
                     new SelectionViewModel<EMailGenerierung>("@<IhreSubdomain>.nrw.schule", EMailGenerierung.ManuelleSubdomain),
                 };
-                return ret;
             }
         }
 
@@ -448,13 +445,12 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         {
             get
             {
-                List<SelectionViewModel<string>> ret = new List<SelectionViewModel<string>>()
+                return new List<SelectionViewModel<string>>()
                 {
                     new SelectionViewModel<string>("Semikolon", ";"),
                     new SelectionViewModel<string>("Komma", ","),
                     new SelectionViewModel<string>("Tabulator", "\t"),
                 };
-                return ret;
             }
         }
 
@@ -465,14 +461,13 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         {
             get
             {
-                List<SelectionViewModel<string>> ret = new List<SelectionViewModel<string>>()
+                return new List<SelectionViewModel<string>>()
                 {
                     new SelectionViewModel<string>("Punkt", "."),
                     new SelectionViewModel<string>("Bindestrich", "-"),
                     new SelectionViewModel<string>("Unterstrich", "_"),
                     new SelectionViewModel<string>("Direkt Verbinden", ""),
                 };
-                return ret;
             }
         }
 
@@ -483,7 +478,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         {
             get
             {
-                List<SelectionViewModel<Namenskonventionen>> ret = new List<SelectionViewModel<Namenskonventionen>>()
+                return new List<SelectionViewModel<Namenskonventionen>>()
                 {
                     new SelectionViewModel<Namenskonventionen>("mehrere Namen mit Bindestrich verbinden", Namenskonventionen.DoppelNamenMinus),
                     new SelectionViewModel<Namenskonventionen>("mehrere Namen direkt verbinden", Namenskonventionen.DoppelNamenKonkateniert),
@@ -499,7 +494,6 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                     new SelectionViewModel<Namenskonventionen>("importierte ID verwenden", Namenskonventionen.ImportID),
                     new SelectionViewModel<Namenskonventionen>("nicht verwenden", Namenskonventionen.NichtVerwenden),
                 };
-                return ret;
             }
         }
 
@@ -510,7 +504,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         {
             get
             {
-                List<SelectionViewModel<Kodierung>> ret = new List<SelectionViewModel<Kodierung>>()
+                return new List<SelectionViewModel<Kodierung>>()
                 {
                     new SelectionViewModel<Kodierung>("ANSI", Kodierung.ANSI),
                     new SelectionViewModel<Kodierung>("UTF-7", Kodierung.UTF7),
@@ -519,7 +513,6 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                     new SelectionViewModel<Kodierung>("Unicode", Kodierung.Unicode),
                     new SelectionViewModel<Kodierung>("ASCII", Kodierung.ASCII),
                 };
-                return ret;
             }
         }
 
@@ -611,7 +604,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         /// </summary>
         /// <param name="d">aufrufendes Objekt</param>
         /// <param name="e">Änderung</param>
-        private static void OnEinsteigsstufeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnEinstiegsstufeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             KonfigurationModel.Einstiegsstufe = (int)e.NewValue;
         }
@@ -724,7 +717,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         }
 
         /// <summary>
-        /// Die dependency property<see cref="TrennzeichenProperty"/> ist verändert worden
+        /// Die dependency property<see cref="TrennzeichenImportCSVProperty"/> ist verändert worden
         /// </summary>
         /// <param name="d">aufrufendes Objekt</param>
         /// <param name="e">Änderung</param>
@@ -738,7 +731,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         /// </summary>
         /// <param name="d">aufrufendes Objekt</param>
         /// <param name="e">Änderung</param>
-        private static void OnEncodingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnKodierungChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             KonfigurationModel.Kodierung = (Kodierung)e.NewValue;
         }
@@ -792,7 +785,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         /// </summary>
         /// <param name="d">aufrufendes Objekt</param>
         /// <param name="e">Änderung</param>
-        private static void OnStufengruppenAnlagenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnStufengruppenAnlegenChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             KonfigurationModel.StufengruppenAnlegen = (bool)e.NewValue;
         }
@@ -977,7 +970,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         {
             StufenbezeichnungsViewModel viewModel = new StufenbezeichnungsViewModel("Stufenbezeichnungen");
             foreach (var zuweisung in KonfigurationModel.Stufenbezeichnungen)
-                viewModel.Zuweisungen.Add(new StufenbezeichnungsViewModel.StufenbezeichnungsEintragViewModel(zuweisung.Item1, zuweisung.Item3));
+                viewModel.Zuweisungen.Add(new StufenbezeichnungsViewModel.StufenbezeichnungsEintragViewModel(zuweisung.Kurzbezeichnung, zuweisung.aktuelleStufe));
             viewModel.ShowDialog();
 
             if (viewModel.Gespeichert)
@@ -991,13 +984,13 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         }
 
         /// <summary>
-        /// Klassenbezekchnungserweiterungsdialog wird geöffnet.
+        /// Klassenbezeichnungserweiterungsdialog wird geöffnet.
         /// </summary>
         private void OnKlassenbezeichnungenAendern()
         {
             StufenbezeichnungsViewModel viewModel = new StufenbezeichnungsViewModel("Klassenbezeichnungen");
             foreach (var zuweisung in KonfigurationModel.Klassenbezeichnungen)
-                viewModel.Zuweisungen.Add(new StufenbezeichnungsViewModel.StufenbezeichnungsEintragViewModel(zuweisung.Item1, zuweisung.Item3));
+                viewModel.Zuweisungen.Add(new StufenbezeichnungsViewModel.StufenbezeichnungsEintragViewModel(zuweisung.Kurzbezeichnung, zuweisung.aktuelleStufe));
             viewModel.ShowDialog();
 
             if (viewModel.Gespeichert)
@@ -1016,7 +1009,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             , new PropertyMetadata(0, OnSchulnummerChanged));
 
         private static readonly DependencyProperty EinstiegsstufeProperty = DependencyProperty.Register("Einstiegsstufe", typeof(int), typeof(KonfigurationViewModel)
-            , new PropertyMetadata(1, OnEinsteigsstufeChanged));
+            , new PropertyMetadata(1, OnEinstiegsstufeChanged));
 
         private static readonly DependencyProperty PasswortRichtlinieSchuelerProperty = DependencyProperty.Register("PasswortRichtlinieSchueler", typeof(PasswortRichtlinie), typeof(KonfigurationViewModel)
             , new PropertyMetadata(PasswortRichtlinie.ZufallNormal, OnPasswortRichtlinieSchuelerChanged));
@@ -1037,13 +1030,13 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             , new PropertyMetadata("Kollegium", OnLehrerGruppeChanged, OnLehrerGruppeCoercing));
 
         private static readonly DependencyProperty SchuelerGruppeProperty = DependencyProperty.Register("SchuelerGruppe", typeof(string), typeof(KonfigurationViewModel)
-            , new PropertyMetadata("Kollegium", OnSchuelerGruppeChanged, OnLehrerGruppeCoercing));
+            , new PropertyMetadata("Kollegium", OnSchuelerGruppeChanged, OnSchuelerGruppeCoercing));
 
-        private static readonly DependencyProperty TrennzeichenProperty = DependencyProperty.Register("TrennzeichenImportCSV", typeof(string), typeof(KonfigurationViewModel)
+        private static readonly DependencyProperty TrennzeichenImportCSVProperty = DependencyProperty.Register("TrennzeichenImportCSV", typeof(string), typeof(KonfigurationViewModel)
             , new PropertyMetadata(";", OnTrennzeichenImportChanged));
 
         private static readonly DependencyProperty KodierungProperty = DependencyProperty.Register("Kodierung", typeof(Kodierung), typeof(KonfigurationViewModel)
-            , new PropertyMetadata(Kodierung.UTF8, OnEncodingChanged));
+            , new PropertyMetadata(Kodierung.UTF8, OnKodierungChanged));
 
         private static readonly DependencyProperty TrennzeichenSchuelerNamenProperty = DependencyProperty.Register("TrennzeichenSchuelerNamen", typeof(string), typeof(KonfigurationViewModel)
             , new PropertyMetadata(";", OnTrennzeichenSchuelerNamenChanged));
@@ -1061,7 +1054,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             , new PropertyMetadata(Namenskonventionen.NurErsterNamensteil, OnNamensKonventionChanged));
 
         private static readonly DependencyProperty StufengruppenAnlegenProperty = DependencyProperty.Register("StufengruppenAnlegen", typeof(bool), typeof(KonfigurationViewModel)
-            , new PropertyMetadata(false, OnStufengruppenAnlagenChanged));
+            , new PropertyMetadata(false, OnStufengruppenAnlegenChanged));
 
         private static readonly DependencyProperty CohortKlassenAnlegenProperty = DependencyProperty.Register("CohortKlassenAnlegen", typeof(bool), typeof(KonfigurationViewModel)
             , new PropertyMetadata(false, OnCohortKlassenAnlegenChanged));

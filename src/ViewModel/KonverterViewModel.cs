@@ -97,7 +97,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             _ViewGeladen = new StandardCommand(OnViewGeladen);
             _Info = new StandardCommand(OnInfo);
             _AlleDatenVerwerfen = new StandardCommand(OnAlleDatenVerwerfen);
-            _FehlerdatensaetzeAnzeigen = new StandardCommand(null, null, OnUserDatensetzeAnzeigen);
+            _FehlerdatensaetzeAnzeigen = new StandardCommand(null, null, OnUserDatensaetzeAnzeigen);
 
             _Model = Model;
             _Model.PropertyChanged += OnModelChanged;
@@ -589,7 +589,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             set
             {
                 _Status = value;
-                OnStatusGeaender();
+                OnStatusGeaendert();
             }
         }
 
@@ -613,7 +613,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         }
 
         /// <summary>
-        /// Parameter für Dugnos weiter gabe
+        /// Parameter für die Weitergabe der anzuzeigenden Datensätze
         /// </summary>
         enum CommandParameter
         {
@@ -627,7 +627,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
             ErkannteStufen,
             ErkannteKlassen
         }
-        void OnUserDatensetzeAnzeigen(Object Datensaetze)
+        void OnUserDatensaetzeAnzeigen(Object Datensaetze)
         {
             CommandParameter Parameter;
             if(Enum.TryParse(Datensaetze.ToString(),out Parameter))
@@ -792,9 +792,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
                             Arbeitsschritt = "Lese Datei ein";
                             byte[] daten = System.IO.File.ReadAllBytes(DateiPfad);
                             daten = Encoding.Convert(KonfigurationViewModel.KonfigurationModel.Encoding, Encoding.UTF8, daten);
-                            UTF8Encoding enc = new UTF8Encoding();
-
-                            Daten = enc.GetString(daten).Split(new String[] { Environment.NewLine,"\n" }, StringSplitOptions.RemoveEmptyEntries);
+                            Daten = Encoding.UTF8.GetString(daten).Split(new String[] { Environment.NewLine,"\n" }, StringSplitOptions.RemoveEmptyEntries);
 
                         }
                         if (DateiPfad.ToUpper().EndsWith(".XLSX"))
@@ -936,7 +934,7 @@ namespace KonverterSchILDLogineoLMS.ViewModel
 
         }
 
-        void OnStatusGeaender()
+        void OnStatusGeaendert()
         {
             SchuelerCSVErstellt = _Model.SchuelerCSVFertig;
             LehrerCSVErstellt = _Model.LehrerCSVFertig;

@@ -30,11 +30,11 @@ namespace KonverterSchILDLogineoLMS.ViewModel
         /// Mindestanforderung für ein Standard Command: was soll ausgeführt werden?
         /// </summary>
         /// <param name="Ausfuehren">Auszuführende Aktion</param>
-        /// <param name="AusführenMitPars">Auszuführende Aktion mit Parametern als Object</param>
-        public StandardCommand(Action Ausfuehren, Action<object> AusführenMitPars = null)
+        /// <param name="AusfuehrenMitPars">Auszuführende Aktion mit Parametern als Object</param>
+        public StandardCommand(Action Ausfuehren, Action<object> AusfuehrenMitPars = null)
         {
             _Ausfuehren = Ausfuehren;
-            _AusfuehrenMitPars = AusführenMitPars;
+            _AusfuehrenMitPars = AusfuehrenMitPars;
 
             _Freigegeben = true;
 
