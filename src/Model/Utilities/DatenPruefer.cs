@@ -1,4 +1,3 @@
-using KonverterSchILDLogineoLMS.Model.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,16 +19,16 @@ namespace KonverterSchILDLogineoLMS.Model.Utilities
             {
                 if (l.UserNamenSuffix != 0) continue;
 
-                UserLogModelEintrag ule;
+                UserLogModelEintrag eintrag;
 
-                UserLogModel.UserLogAntwort antwortAufAnfrage = Model.UserLog.IstUserEnthalten(l, out ule);
+                UserLogModel.UserLogAntwort antwortAufAnfrage = Model.UserLog.IstUserEnthalten(l, out eintrag);
 
                 if (antwortAufAnfrage == UserLogModel.UserLogAntwort.Eindeutig)
                 {
-                    l.UserNamenSuffix = ule.Suffix;
+                    l.UserNamenSuffix = eintrag.Suffix;
                     Model.UserLogNachImport.NeuerEintrag(l);
-                    ule.Obsolete = true;
-                    l.UserLogEintrag = ule;
+                    eintrag.Obsolete = true;
+                    l.UserLogEintrag = eintrag;
                 }
                 
                 if (antwortAufAnfrage == UserLogModel.UserLogAntwort.NichtEindeutig)
@@ -42,19 +41,19 @@ namespace KonverterSchILDLogineoLMS.Model.Utilities
             foreach(SchuelerModel s in Schueler)
             {
                 if (s.UserNamenSuffix != 0) continue;
-                UserLogModelEintrag ule;
+                UserLogModelEintrag eintrag;
 
-                UserLogModel.UserLogAntwort antwortAufAnfrage = Model.UserLog.IstUserEnthalten(s, out ule);
+                UserLogModel.UserLogAntwort antwortAufAnfrage = Model.UserLog.IstUserEnthalten(s, out eintrag);
 
                 if (antwortAufAnfrage == UserLogModel.UserLogAntwort.Eindeutig ||
                     antwortAufAnfrage == UserLogModel.UserLogAntwort.WechselInStufensystem)
                 {
-                    s.UserNamenSuffix = ule.Suffix;
+                    s.UserNamenSuffix = eintrag.Suffix;
                     Model.UserLogNachImport.NeuerEintrag(s);
-                    ule.Obsolete = true;
+                    eintrag.Obsolete = true;
                     s.WechselInStufensystem = 
                         (antwortAufAnfrage == UserLogModel.UserLogAntwort.WechselInStufensystem);
-                    s.UserLogEintrag = ule;
+                    s.UserLogEintrag = eintrag;
                 }
             }
 

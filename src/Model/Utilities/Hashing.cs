@@ -18,8 +18,7 @@ namespace KonverterSchILDLogineoLMS.Model.Utilities {
     #region Methoden
     public static String Hashwert(String Text)
     {
-      UTF8Encoding encode = new UTF8Encoding();
-      Byte[] bytes = encode.GetBytes(Text);
+      Byte[] bytes = Encoding.UTF8.GetBytes(Text);
       Byte[] hashBytes = _MD5.ComputeHash(bytes);
       return BitConverter.ToString(hashBytes).Replace("-", "");
     } // string Hashwert(string Text)
@@ -27,8 +26,7 @@ namespace KonverterSchILDLogineoLMS.Model.Utilities {
 
     public static UInt32 HashwertInt(String Text)
     {
-      UTF8Encoding encode = new UTF8Encoding();
-      Byte[] encoded = encode.GetBytes(Text);
+      Byte[] encoded = Encoding.UTF8.GetBytes(Text);
       UInt32 Ret = 0;
 
       // Sicherstellen, dass die Länge ein Doppelwort ergibt
